@@ -45,8 +45,8 @@ public class L5Boss : MonoBehaviour {
 			switch(phase) {
 				// Enter
 			case -1:	
-				float dist = Vector2.Distance(myTransform.position, movePos);
-				if(dist < 0.25f) {
+				float enterDist = Vector2.Distance(myTransform.position, movePos);
+				if(enterDist < 0.25f) {
 					phase = 0;
 				}
 				break;

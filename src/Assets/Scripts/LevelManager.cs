@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LevelManager : MonoBehaviour {
+	
+	public void LoadLevel(int index){
+	
+		Application.LoadLevel(index);
+	
+	}
+	
+}
