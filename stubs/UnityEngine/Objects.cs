@@ -130,6 +130,10 @@ namespace UnityEngine {
 			return default(T);
 		}
 
+		public Component GetComponent(Type type) {
+			return components.Find(type.IsInstanceOfType);
+		}
+
 		public T[] GetComponents<T>() {
 			List<T> found = new List<T>();
 			foreach (Component c in components) {

@@ -82,6 +82,11 @@ namespace UnityEngine {
 
 		public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 
+		public static void DeleteKey(string key) {
+			Prefs.Remove(key);
+			Save();
+		}
+
 		public static void DeleteAll() {
 			Prefs.Clear();
 			Save();

@@ -134,5 +134,6 @@ public class Scoreboard : MonoBehaviour {
 		PlayerPrefs.SetString("hs13", p_name[12] + ":" + numbers[12]);
 		PlayerPrefs.SetString("hs14", p_name[13] + ":" + numbers[13]);
 		PlayerPrefs.SetString("hs15", p_name[14] + ":" + numbers[14]);
+		PlayerPrefs.DeleteKey("temp_hs");
 	}
 }
