@@ -72,7 +72,7 @@ namespace Host {
 			return GameObject.Find(name) ?? throw new ArgumentException("no active object named " + name);
 		}
 
-		//The scene, visible texts, the player, enemies, bullets, power-ups and music
+		//The scene, visible texts, the player, living enemies, bullets, power-ups and music
 		void Show() {
 			output.WriteLine("scene " + Application.loadedLevel + ", time " + Time.time.ToString("0.00") + " s");
 			foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
@@ -84,7 +84,8 @@ namespace Host {
 				output.WriteLine("player " + player.transform.position + ": lives " + p.GetHealth() + ", score " + p.GetScore().ToString("N0") + ", parts " + p.GetParts() + ", multiplier " + p.GetMultiplier().ToString("0.00") + ", ship " + p.GetShipType());
 			}
 			foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy")) {
-				output.WriteLine("enemy " + enemy.name + " " + enemy.transform.position + ": health " + enemy.GetComponent<EnemyController>().GetHealthPct().ToString("0.0") + "%");
+				EnemyController controller = enemy.GetComponent<EnemyController>();
+				if (controller.GetAlive()) output.WriteLine("enemy " + enemy.name + " " + enemy.transform.position + ": health " + controller.GetHealthPct().ToString("0.0") + "%");
 			}
 			GameObject gameController = GameObject.FindGameObjectWithTag("GameController");
 			BulletManager bullets = gameController.GetComponent<BulletManager>();

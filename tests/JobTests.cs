@@ -69,12 +69,15 @@ namespace Tests {
 			PlayerController player = Play.Player;
 			Assert.Equal(4, player.GetHealth());
 			play.Run("wait 0.1");
-			Assert.StartsWith("Arrows: move", GameObject.Find("TutorialText").GetComponent<Text>().text);
+			Text tutorial = GameObject.Find("TutorialText").GetComponent<Text>();
+			Assert.StartsWith("Arrows: move", tutorial.text);
+			Assert.Contains(Play.Sounds(), clip => clip.name == "BossEnters");
 			Play.Invulnerable();
 
 			Input.Press("Shoot");
 			Assert.True(play.Until(() => Application.loadedLevel == 3, 120));
 			Assert.True(player.GetScore() >= 150 * 100);
+			Assert.Equal("", tutorial.text);
 			Assert.Empty(Engine.errors);
 		}
 
@@ -181,16 +184,20 @@ namespace Tests {
 			play.Run("press Escape");
 			Assert.False(gui.GetPaused());
 
-			play.Run("wait 10", "press Escape");
+			play.Run("wait 10");
+			Play.Managers(out BulletManager bullets, out EnemyManager enemies);
+			bullets.SetBullet(new Vector3(-4, 4), 180, 1, 1, 5);
+			bullets.GetComponent<PowerUpManager>().SetPowerUp(new Vector3(4, 4), 0);
+			Transform[] moving = { Play.Enemy<L1Boss>().transform, bullets.GetBullet(0).transform, GameObject.FindGameObjectWithTag("PowerUp").transform, GameObject.Find("Background").transform };
+			play.Run("press Escape");
 			Assert.True(gui.GetPaused() && Play.Shown("PausePanelContent") && !Play.Shown("HUD"));
-			EnemyController boss = Play.Enemy<L1Boss>();
-			Vector3 frozen = boss.transform.position;
+			Vector3[] frozen = Array.ConvertAll(moving, t => t.position);
 			play.Run("wait 2");
-			Assert.Equal(frozen, boss.transform.position);
-			Assert.False(boss.enabled || Play.Player.enabled);
+			Assert.Equal(frozen, Array.ConvertAll(moving, t => t.position));
+			Assert.False(Play.Player.enabled);
 			play.Run("press Escape");
 			Assert.False(gui.GetPaused());
-			Assert.True(boss.enabled && Play.Player.enabled);
+			for (int i = 0; i < moving.Length; i++) Assert.NotEqual(frozen[i], moving[i].position);
 
 			Assert.True(play.Until(gui.GetGameOver, 120));
 			Assert.Equal("Lives\n<size=18>0</size>", gui.livesText.text);
@@ -210,6 +217,7 @@ namespace Tests {
 			Assert.True(play.Until(() => ship.GetHealthPct() <= 0, 2));
 			Input.Release("Shoot");
 			Assert.True(player.GetScore() >= 300);
+			Assert.Contains(Play.Sounds(), clip => clip.name == "PlayerShot");
 			Assert.True(play.Until(() => player.GetParts() >= ship.GetPartsToDrop(), 3));
 
 			int lives = player.GetHealth();

@@ -86,6 +86,10 @@ namespace Tests {
 			return music.isPlaying ? music.clip.name : null;
 		}
 
+		public static System.Collections.Generic.List<AudioClip> Sounds() {
+			return GameObject.FindGameObjectWithTag("GameController").GetComponent<SoundManager>().soundSource.played;
+		}
+
 		public static EnemyController Enemy<T>() where T : MonoBehaviour { return Enemy(typeof(T)); }
 
 		public static EnemyController Enemy(Type ship) {
