@@ -65,8 +65,17 @@ namespace Tests {
 		[Fact]
 		public void LevelOnePlaysItsDialoguePilotChoiceAndBossThenLoadsLevelTwo() {
 			Play play = Play.LevelOne(0);
+			Assert.False(Play.Shown("DialogueBox"));
+			play.Run("wait 0.1");
+			VisualNovelSystem vn = Play.Level<VisualNovelSystem>();
+			Assert.True(Play.Shown("DialogueBox") && !Play.Shown("PilotBox"));
+			Assert.Equal("Starting Translocation now.", vn.dialogueText.text);
+			Assert.Equal(Color.white, vn.characterImage[1].color);
+			Assert.Equal(Color.gray, vn.characterImage[0].color);
 			Assert.True(play.Talk(() => Play.Enemy<L1Boss>() != null));
+			Assert.Equal("Symbiot0", vn.characterImage[1].sprite.name);
 			PlayerController player = Play.Player;
+			Assert.Equal(new Vector3(0, 0), player.transform.position);
 			Assert.Equal(4, player.GetHealth());
 			play.Run("wait 0.1");
 			Text tutorial = GameObject.Find("TutorialText").GetComponent<Text>();
@@ -206,10 +215,12 @@ namespace Tests {
 		}
 
 		[Fact]
-		public void PlayerFireKillsAShipWhosePartsFlyToThePlayerAndAnEnemyBulletCostsALife() {
+		public void ThePlayerMovesAndFiresKillsAShipWhosePartsFlyToItAndAnEnemyBulletCostsALife() {
 			Play play = Play.LevelOne(0);
 			Assert.True(play.Talk(() => Play.Enemy<L1Boss>() != null));
 			PlayerController player = Play.Player;
+			play.Run("axis Horizontal 1", "wait 2", "axis Horizontal 0");
+			Assert.Equal(4.5f, player.transform.position.x);
 			Play.Managers(out BulletManager bullets, out EnemyManager enemies);
 			EnemyController ship = enemies.SetEnemy(player.transform.position + new Vector3(0, 2), 2);
 

@@ -113,7 +113,9 @@ namespace Tests {
 			Play.Managers(out BulletManager bullets, out EnemyManager enemies);
 			Assert.Equal("Ship" + pilot, player.GetComponent<SpriteRenderer>().sprite.name);
 			Assert.Equal(lives, player.GetHealth());
-			Assert.Equal(pilot == 0, GameObject.FindGameObjectWithTag("PlayerPod") != null);
+			GameObject pod = GameObject.FindGameObjectWithTag("PlayerPod");
+			Assert.Equal(pilot == 0, pod != null);
+			if (pod) Assert.True(Vector2.Distance(pod.transform.position, player.transform.position) < 1);
 
 			Input.Press("Shoot");
 			play.Run("wait 0.1");

@@ -79,7 +79,6 @@ namespace UnityEngine {
 		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
 		public static float Abs(float f) { return System.Math.Abs(f); }
-		public static float Min(float a, float b) { return System.Math.Min(a, b); }
 		public static float Clamp(float value, float min, float max) { return System.Math.Clamp(value, min, max); }
 		public static float Clamp01(float value) { return Clamp(value, 0, 1); }
 

@@ -89,7 +89,6 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get; internal set; }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 
 		public string tag {
@@ -132,14 +131,6 @@ namespace UnityEngine {
 
 		public Component GetComponent(Type type) {
 			return components.Find(type.IsInstanceOfType);
-		}
-
-		public T[] GetComponents<T>() {
-			List<T> found = new List<T>();
-			foreach (Component c in components) {
-				if (c is T t) found.Add(t);
-			}
-			return found.ToArray();
 		}
 
 		public T GetComponentInChildren<T>() {
@@ -201,7 +192,6 @@ namespace UnityEngine {
 		internal override bool Dead { get { return destroyed || gameObject.Dead; } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public bool CompareTag(string t) { return gameObject.CompareTag(t); }
 		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 
-	public enum KeyCode { None, Return, Escape, Space }
+	public enum KeyCode { Return, Escape, Space }
 
 	//Keys and buttons by name (KeyCode names, or button names such as Shoot), set by the host
 	public static class Input {
@@ -113,7 +113,6 @@ namespace UnityEngine {
 	}
 
 	public static class Screen {
-		public static int width { get { return 720; } }
 		public static int height { get { return 1280; } }
 	}
 

@@ -12,7 +12,6 @@ namespace UnityEngine {
 		internal List<Transform> children = new List<Transform>();
 
 		public Transform parent { get { return parentTransform; } }
-		public int childCount { get { return children.Count; } }
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
@@ -42,12 +41,12 @@ namespace UnityEngine {
 			set { localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
 		}
 
-		public Vector3 TransformPoint(Vector3 p) {
+		internal Vector3 TransformPoint(Vector3 p) {
 			Vector3 local = localPos + Rotate(new Vector3(p.x * scale.x, p.y * scale.y, p.z * scale.z), localAngle);
 			return parentTransform == null ? local : parentTransform.TransformPoint(local);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 p) {
+		internal Vector3 InverseTransformPoint(Vector3 p) {
 			Vector3 local = Rotate((parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPos, -localAngle);
 			return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
 		}
