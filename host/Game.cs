@@ -29,7 +29,8 @@ namespace Host {
 						Wait(float.Parse(word[1]));
 						break;
 					case "press":
-						for (int i = 0; i < (rest == null ? 1 : int.Parse(rest)); i++) {
+						int times = rest == null ? 1 : int.Parse(rest);
+						for (int i = 0; i < times; i++) {
 							Input.Press(word[1]);
 							Engine.Step();
 							Input.Release(word[1]);
