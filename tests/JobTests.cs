@@ -185,8 +185,7 @@ namespace Tests {
 
 		[Fact]
 		public void HudKeepsCurrentPausesOutsideDialogueFreezesTheFightAndEndsInGameOver() {
-			Play play = Play.LevelOne(1);
-			Assert.True(play.Talk(() => Play.Enemy<L1Boss>() != null));
+			Play play = Play.Fight(1);
 			GameGUI gui = Play.Level<GameGUI>();
 			Assert.Equal("Lives\n<size=18>3</size>", gui.livesText.text);
 			Assert.Equal("CoPilot6", gui.cpImage.sprite.name);
@@ -216,8 +215,7 @@ namespace Tests {
 
 		[Fact]
 		public void ThePlayerMovesAndFiresKillsAShipWhosePartsFlyToItAndAnEnemyBulletCostsALife() {
-			Play play = Play.LevelOne(0);
-			Assert.True(play.Talk(() => Play.Enemy<L1Boss>() != null));
+			Play play = Play.Fight(0);
 			PlayerController player = Play.Player;
 			play.Run("axis Horizontal 1", "wait 2", "axis Horizontal 0");
 			Assert.Equal(4.5f, player.transform.position.x);

@@ -52,6 +52,13 @@ namespace Tests {
 			return play;
 		}
 
+		//A new game at level one, its dialogue played to the boss's entrance
+		public static Play Fight(int pilot) {
+			Play play = LevelOne(pilot);
+			Assert.True(play.Talk(() => Enemy<L1Boss>() != null));
+			return play;
+		}
+
 		//A new game, then the given scene, with no collider on the player for the long waves
 		public static Play At(int scene) {
 			Play play = LevelOne();

@@ -58,8 +58,7 @@ namespace Tests {
 
 		[Fact]
 		public void HitsScoreTimesTheMultiplierPartsUpgradeTheWeaponAndABulletCostsALife() {
-			Play play = Play.LevelOne(0);
-			Assert.True(play.Talk(() => Play.Enemy<L1Boss>() != null));
+			Play play = Play.Fight(0);
 			PlayerController player = Play.Player;
 			EnemyController boss = Play.Enemy<L1Boss>();
 			GameGUI gui = Play.Level<GameGUI>();
@@ -106,8 +105,7 @@ namespace Tests {
 		[InlineData(0, 4)]
 		[InlineData(1, 3)]
 		public void ThePilotChosenSetsShipArmsLivesAndWeapon(int pilot, int lives) {
-			Play play = Play.LevelOne(pilot);
-			Assert.True(play.Talk(() => Play.Enemy<L1Boss>() != null));
+			Play play = Play.Fight(pilot);
 			PlayerController player = Play.Player;
 			EnemyController boss = Play.Enemy<L1Boss>();
 			Play.Managers(out BulletManager bullets, out EnemyManager enemies);
@@ -147,8 +145,7 @@ namespace Tests {
 
 		[Fact]
 		public void ThePlayerIsKeptAcrossLevelsAndReplacedByANewGame() {
-			Play play = Play.LevelOne(0);
-			Assert.True(play.Talk(() => Play.Enemy<L1Boss>() != null));
+			Play play = Play.Fight(0);
 			PlayerController first = Play.Player;
 			GameObject pod = GameObject.FindGameObjectWithTag("PlayerPod");
 			first.AddScore(500);
