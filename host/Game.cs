@@ -46,12 +46,12 @@ namespace Host {
 						Input.SetAxis(word[1], float.Parse(rest));
 						break;
 					case "click":
-						Find(word[1]).SendMessage(word[2], word.Length > 3 ? string.Join(" ", word, 3, word.Length - 3) : null);
+						Find(word[1]).SendMessage(word[2], word.Length > 3 ? string.Join(" ", word, 3, word.Length - 3) : "");
 						break;
 					case "set":
 						GameObject target = Find(word[1]);
 						if (target.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(rest);
-						if (target.GetComponent<InputField>() is InputField field) field.text = rest;
+						if (target.GetComponent<InputField>() is InputField field) field.text = rest ?? "";
 						break;
 					case "show":
 						Show();

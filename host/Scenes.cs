@@ -149,6 +149,7 @@ namespace Host {
 			gui.livesText = Label("Lives", hud);
 			gui.upgradeText = Label("Upgrade", hud);
 			gui.upgradeText.gameObject.AddComponent<Animator>();
+			gui.upgradeText.gameObject.AddComponent<UpgradeAnimation>();
 			gui.partsBar = Make<Slider>("PartsBar", hud);
 			gui.bombTextAnim = Make<Animator>("BombText", hud);
 			gui.cpImage = Make<Image>("CoPilot", hud);

@@ -1,6 +1,7 @@
 // Stand-ins for what the game's editor assets do in Unity: the animations that end a bullet or show
-// a panel, animation events, and effects that remove themselves when played.
+// a panel or a text, animation events, and effects that remove themselves when played.
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host {
 
@@ -24,6 +25,27 @@ namespace Host {
 		void Awake() { anim = GetComponent<Animator>(); }
 
 		void Update() { content.SetActive(anim.GetBool(param)); }
+	}
+
+	//The upgrade text's animation takes its trigger, shows the text for two seconds, then hides it
+	public class UpgradeAnimation : MonoBehaviour {
+		Animator anim;
+		Text text;
+		float timer;
+
+		void Awake() {
+			anim = GetComponent<Animator>();
+			text = GetComponent<Text>();
+		}
+
+		void Update() {
+			if (anim.GetBool("show")) {
+				anim.SetBool("show", false);
+				timer = 2.0f;
+			}
+			timer -= Time.deltaTime;
+			text.enabled = timer > 0;
+		}
 	}
 
 	//An animation that calls a method of its object every so often

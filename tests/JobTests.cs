@@ -94,7 +94,10 @@ namespace Tests {
 		public void LevelTwoTakesTheNameThenWavesThenTheBossWithItsBarrierShips() {
 			Play play = Play.At(3);
 			Assert.True(play.Talk(() => Play.Shown("NameBoxContent")));
-			play.Run("click Level SetNameString Zed");
+			play.Run("set NameBox", "click Level SetNameString", "press Space", "wait 1");
+			Assert.True(Play.Shown("NameBoxContent"));
+			Assert.Equal("Pilot", Play.Player.GetMyName());
+			play.Run("set NameBox Zed", "click Level SetNameString Zed");
 			Assert.True(play.Talk(() => !Play.InDialogue()));
 			Assert.Equal("Zed", Play.Player.GetMyName());
 			float start = Time.time;

@@ -81,6 +81,7 @@ namespace Tests {
 			powerUps.SetPowerUp(player.transform.position, 0);
 			play.Run("wait 0.1");
 			Assert.Equal("Weapon Upgrade!", gui.upgradeText.text);
+			Assert.True(gui.upgradeText.enabled);
 			Assert.Equal(2, player.GetMultiplier(), 3);
 			bullets.SetBullet(boss.transform.position + new Vector3(0, -1.5f), 0, 10, 1, 0);
 			play.Run("wait 0.3");
@@ -98,6 +99,8 @@ namespace Tests {
 			Assert.Equal("CoPilot2", gui.cpImage.sprite.name);
 			Assert.Equal(1, player.GetMultiplier());
 			Assert.Null(Active(bullets, 3));
+			play.Run("wait 2");
+			Assert.False(gui.upgradeText.enabled);
 			Assert.Empty(Engine.errors);
 		}
 
