@@ -9,6 +9,28 @@ namespace Tests {
 
 	public class JobTests {
 
+		//Steps until enough new bullets of the type have come; each stands on the boss's ring of the given radii, at its own heading
+		static void FiresAlongItsHeading(Play play, EnemyController boss, int type, Vector2 radii) {
+			Play.Managers(out BulletManager bullets, out EnemyManager enemies);
+			Vector2?[] last = new Vector2?[2000];
+			int fresh = 0;
+			bool primed = false;
+			Assert.True(play.Until(() => {
+				for (int i = 0; i < 2000; i++) {
+					Bullet bullet = bullets.GetBullet(i);
+					Vector2? pos = bullet.gameObject.activeSelf && bullet.GetBulletType() == type ? bullet.GetPosition() : null;
+					if (primed && pos != null && (last[i] == null || Vector2.Distance(pos.Value, last[i].Value) > 0.2f)) {
+						float angle = bullet.GetRotation() * Mathf.Deg2Rad;
+						Assert.True(Vector2.Distance(pos.Value - (Vector2)boss.transform.position, new Vector2(radii.x * Mathf.Cos(angle), radii.y * Mathf.Sin(angle))) < 0.15f);
+						fresh++;
+					}
+					last[i] = pos;
+				}
+				primed = true;
+				return fresh >= 9;
+			}, 40));
+		}
+
 		[Fact]
 		public void SplashLoadsTheTitleAfterOneAndAQuarterSeconds() {
 			Play play = new Play();
@@ -30,6 +52,8 @@ namespace Tests {
 			Assert.Equal(0, menu.localScale.x);
 			play.Run("press Escape", "wait 1");
 			Assert.False(Play.Shown("Scoreboard"));
+			Assert.Equal(1, menu.localScale.x);
+			play.Run("click Menu ToggleScorePanel", "wait 0.1", "click Menu ToggleScorePanel", "wait 1");
 			Assert.Equal(1, menu.localScale.x);
 
 			play.Run("click Menu ToggleSettingsPanel", "wait 1", "set Volume 0.25", "click Menu SetVolumeLevel");
@@ -82,6 +106,8 @@ namespace Tests {
 			Assert.StartsWith("Arrows: move", tutorial.text);
 			Assert.Contains(Play.Sounds(), clip => clip.name == "BossEnters");
 			Play.Invulnerable();
+			play.Run("wait 24"); //past the medium ships, whose shots fly any way
+			FiresAlongItsHeading(play, Play.Enemy<L1Boss>(), 4, new Vector2(1.5f, 0.75f));
 
 			Input.Press("Shoot");
 			Assert.True(play.Until(() => Application.loadedLevel == 3, 120));
@@ -137,6 +163,43 @@ namespace Tests {
 		[InlineData(7, typeof(L6Boss))]
 		public void StagePlaysDialogueThenFiveMinutesOfWavesThenTheBossThenLoadsTheNext(int scene, Type bossType) {
 			Play play = Play.At(scene);
+			Play.Managers(out BulletManager bullets, out EnemyManager enemies);
+			switch (scene) {
+				case 5: //A boss shot beyond the side bound that heads back in is not turned out again
+					EnemyController l4Boss = enemies.SetEnemy(new Vector3(0, 3.5f), 3);
+					play.Run("wait 0.1");
+					l4Boss.SetCurrentHealth(2500 / 2);
+					play.Run("wait 0.1");
+					bullets.SetBullet(new Vector3(3.4f, 2), 120, 1.5f, 1, 3);
+					play.Run("wait 1");
+					Assert.True(bullets.GetBullet(0).GetPosition().x < 3);
+					break;
+				case 6: //A small ship falls silent after its fifteen shots
+					enemies.SetEnemy(new Vector3(-5.9f, 4.5f), 0);
+					play.Run("wait 2.3");
+					int sounds = Play.Sounds().Count;
+					play.Run("wait 0.6");
+					Assert.Equal(sounds, Play.Sounds().Count);
+					break;
+				case 7: //A small ship's fan is aimed at the player; the boss drifts slowly again after its dashes
+					enemies.SetEnemy(new Vector3(Play.Player.transform.position.x, 4), 0);
+					Assert.True(play.Until(() => bullets.GetBullet(0).gameObject.activeSelf, 2));
+					Assert.InRange(bullets.GetBullet(0).GetRotation(), 170, 190);
+					EnemyController l6Boss = enemies.SetEnemy(new Vector3(0, 3.5f), 3);
+					play.Run("wait 0.1");
+					l6Boss.SetCurrentHealth(3500 * 83 / 100);
+					play.Run("wait 0.1");
+					l6Boss.transform.position = new Vector3(0, 6);
+					play.Run("wait 0.1");
+					l6Boss.SetCurrentHealth(3500 * 66 / 100);
+					play.Run("wait 0.1");
+					l6Boss.transform.position = new Vector3(0, -5);
+					play.Run("wait 2");
+					Assert.True(Vector2.Distance(l6Boss.transform.position, new Vector2(0, -5)) < 1.1f);
+					break;
+			}
+			enemies.ClearScreen();
+			bullets.ClearScreen();
 			Assert.True(play.Talk(() => !Play.InDialogue()));
 			float start = Time.time;
 			Assert.True(play.Until(Play.InDialogue, 305));
@@ -158,11 +221,13 @@ namespace Tests {
 			Assert.True(play.Talk(() => Play.Enemy<L7Boss>() != null));
 			EnemyController boss = Play.Enemy<L7Boss>();
 			BoxCollider2D shield = boss.GetComponent<BoxCollider2D>();
+			FiresAlongItsHeading(play, boss, 7, new Vector2(1, 1));
 			foreach (int pct in new[] { 60, 30 }) {
 				boss.SetCurrentHealth(4500 * pct / 100);
 				Assert.True(play.Until(() => !shield.enabled, 30));
 				Assert.True(play.Until(() => UnityEngine.Object.FindObjectsOfType<L7MediumShip>().Length + UnityEngine.Object.FindObjectsOfType<L6SmallShip>().Length > 0, 5));
 				Assert.True(play.Until(() => shield.enabled, 190));
+				FiresAlongItsHeading(play, boss, 7, new Vector2(1, 1));
 			}
 			boss.SetCurrentHealth(4500 / 10);
 			play.Run("wait 2");
@@ -213,6 +278,7 @@ namespace Tests {
 			Assert.True(play.Until(gui.GetGameOver, 120));
 			Assert.Equal("Lives\n<size=18>0</size>", gui.livesText.text);
 			Assert.True(Play.Shown("GameOverPanelContent"));
+			play.Run("press Escape 2");
 			Assert.False(Play.Player.enabled);
 		}
 

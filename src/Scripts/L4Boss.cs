@@ -67,7 +67,7 @@ public class L4Boss : MonoBehaviour {
 						controller.ShootSound();
 
 						for (int i = 0; i < 4; i++) {
-							spawnPos = new Vector2(1.0f * Mathf.Cos(loopCount + Mathf.Deg2Rad * i * 90.0f) + myTransform.position.x, 1.0f * Mathf.Sin(loopCount + Mathf.Deg2Rad * i * 90.0f) + myTransform.position.y);
+							spawnPos = new Vector2(1.0f * Mathf.Cos(Mathf.Deg2Rad * (loopCount + i * 90.0f)) + myTransform.position.x, 1.0f * Mathf.Sin(Mathf.Deg2Rad * (loopCount + i * 90.0f)) + myTransform.position.y);
 
 							bulletMgr.SetBullet(spawnPos, loopCount + (i * 90.0f), 2.5f, 1.0f, 4);
 						}
@@ -152,7 +152,7 @@ public class L4Boss : MonoBehaviour {
 						controller.ShootSound();
 
 						for (int i = 0; i < 4; i++) {
-							spawnPos = new Vector2(1.0f * Mathf.Cos(loopCount + Mathf.Deg2Rad * i * 90.0f) + myTransform.position.x, 1.0f * Mathf.Sin(loopCount + Mathf.Deg2Rad * i * 90.0f) + myTransform.position.y);
+							spawnPos = new Vector2(1.0f * Mathf.Cos(Mathf.Deg2Rad * (loopCount + i * 90.0f)) + myTransform.position.x, 1.0f * Mathf.Sin(Mathf.Deg2Rad * (loopCount + i * 90.0f)) + myTransform.position.y);
 
 							bulletMgr.SetBullet(spawnPos, loopCount + (i * 90.0f), 2.5f, 1.0f, 4);
 						}
@@ -218,7 +218,7 @@ public class L4Boss : MonoBehaviour {
 						Bullet currBullet = bulletMgr.GetBullet(i);
 
 						if (currBullet.gameObject.activeSelf && currBullet.GetBulletType() == 3) {
-							if (currBullet.transform.position.x < -3.0f || currBullet.transform.position.x > 3.0f) {
+							if ((currBullet.transform.position.x < -3.0f && currBullet.transform.localEulerAngles.z < 180.0f) || (currBullet.transform.position.x > 3.0f && currBullet.transform.localEulerAngles.z > 180.0f)) {
 								currBullet.transform.localEulerAngles = new Vector3(0.0f, 0.0f, currBullet.transform.localEulerAngles.z * -1.0f);
 							}
 						}
@@ -246,14 +246,14 @@ public class L4Boss : MonoBehaviour {
 						controller.ShootSound();
 
 						for (int i = 0; i < 2; i++) {
-							spawnPos = new Vector2(0.5f * Mathf.Cos(loopCount * 5 + Mathf.Deg2Rad * i * 180.0f) + myTransform.position.x, 0.5f * Mathf.Sin(loopCount * 5 + Mathf.Deg2Rad * i * 180.0f) + myTransform.position.y);
+							spawnPos = new Vector2(0.5f * Mathf.Cos(Mathf.Deg2Rad * (loopCount * 5 + i * 180.0f)) + myTransform.position.x, 0.5f * Mathf.Sin(Mathf.Deg2Rad * (loopCount * 5 + i * 180.0f)) + myTransform.position.y);
 
 							bulletMgr.SetBullet(spawnPos, loopCount + (i * 180.0f), 1.5f, 1.0f, 4);
 						}
 
 						for (int i = 0; i < 4; i++) {
 							for (int j = 0; j < 2; j++) {
-								spawnPos = new Vector2(0.25f * Mathf.Cos(loopCount + Mathf.Deg2Rad * i * 90.0f) + (-4.0f + (j * 8.0f)), 0.25f * Mathf.Sin(loopCount + Mathf.Deg2Rad * i * 90.0f) + 4.0f);
+								spawnPos = new Vector2(0.25f * Mathf.Cos(Mathf.Deg2Rad * (loopCount + i * 90.0f)) + (-4.0f + (j * 8.0f)), 0.25f * Mathf.Sin(Mathf.Deg2Rad * (loopCount + i * 90.0f)) + 4.0f);
 
 								bulletMgr.SetBullet(spawnPos, loopCount + (i * 90.0f), 2.0f, 1.0f, 8);
 							}

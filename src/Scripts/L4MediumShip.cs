@@ -45,7 +45,7 @@ public class L4MediumShip : MonoBehaviour {
 				controller.ShootSound();
 
 				for (int i = 0; i < 3; i++) {
-					bulletMgr.SetBullet(new Vector2(0.5f * Mathf.Cos(rotateValue + Mathf.Deg2Rad * i * 120.0f) + myTransform.position.x, 0.5f * Mathf.Sin(rotateValue + Mathf.Deg2Rad * i * 120.0f) + myTransform.position.y), rotateValue + (i * 120.0f), 4.0f, 1.0f, 4);
+					bulletMgr.SetBullet(new Vector2(0.5f * Mathf.Cos(Mathf.Deg2Rad * (rotateValue + i * 120.0f)) + myTransform.position.x, 0.5f * Mathf.Sin(Mathf.Deg2Rad * (rotateValue + i * 120.0f)) + myTransform.position.y), rotateValue + (i * 120.0f), 4.0f, 1.0f, 4);
 				}
 
 				rotateValue += 5.0f;

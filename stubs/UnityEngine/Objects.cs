@@ -212,10 +212,15 @@ namespace UnityEngine {
 
 		public Coroutine StartCoroutine(string methodName) {
 			MethodInfo m = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			return StartCoroutine((IEnumerator)m.Invoke(this, null));
+			Coroutine c = StartCoroutine((IEnumerator)m.Invoke(this, null));
+			c.methodName = methodName;
+			return c;
 		}
 
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(routine); }
+
+		//Stops what StartCoroutine(methodName) started on this behaviour
+		public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
 	}
 
 	public class YieldInstruction {
@@ -231,6 +236,7 @@ namespace UnityEngine {
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string methodName;
 		internal object waitFor;
 		internal int readyFrame;
 		internal double resumeAt;

@@ -65,9 +65,9 @@ public class L7Boss : MonoBehaviour
 						controller.ShootSound();
 						for(int i = 0; i < 2; i++)
 						{
-							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f + -(loopCount*10) + (i*180)) + myTransform.position.x,
-															 1f * Mathf.Sin(0.0174532925f * -(loopCount*10) + (i*180)) + myTransform.position.y);
-							bulletMgr.SetBullet(firePos, -(loopCount*10) + i * 120, 3f, 1f, 7);
+							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f * (-(loopCount*10) + (i*180))) + myTransform.position.x,
+															 1f * Mathf.Sin(0.0174532925f * (-(loopCount*10) + (i*180))) + myTransform.position.y);
+							bulletMgr.SetBullet(firePos, -(loopCount*10) + i * 180, 3f, 1f, 7);
 						}
 						
 						if(loopCount % 25 == 0)
@@ -174,8 +174,8 @@ public class L7Boss : MonoBehaviour
 						controller.ShootSound();
 						for(int i = 0; i < 3; i++)
 						{
-							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f + -(loopCount*10) + (i*120)) + myTransform.position.x,
-															 1f * Mathf.Sin(0.0174532925f * -(loopCount*10) + (i*120)) + myTransform.position.y);
+							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.x,
+															 1f * Mathf.Sin(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.y);
 							bulletMgr.SetBullet(firePos, -(loopCount*10) + i * 120, 3f, 1f, 7);
 						}
 						
@@ -289,8 +289,8 @@ public class L7Boss : MonoBehaviour
 						controller.ShootSound();
 						for(int i = 0; i < 3; i++)
 						{
-							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f + -(loopCount*10) + (i*120)) + myTransform.position.x,
-															 1f * Mathf.Sin(0.0174532925f * -(loopCount*10) + (i*120)) + myTransform.position.y);
+							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.x,
+															 1f * Mathf.Sin(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.y);
 							bulletMgr.SetBullet(firePos, -(loopCount*10) + i * 120, 3f, 1f, 7);
 						}
 						

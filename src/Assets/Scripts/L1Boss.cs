@@ -143,7 +143,7 @@ public class L1Boss : MonoBehaviour {
 								bulletMgr.SetBullet(new Vector3(-3.5f + (i * 7), 5.5f), 180, 6, 1.0f, 6); //Missile
 							}
 							
-							bulletMgr.SetBullet(new Vector3((1.5f*Mathf.Cos(((loopCount * 15.0f) + ((i * 120.0f)*Mathf.Deg2Rad))) + myTransform.position.x), (0.75f*Mathf.Sin(((loopCount * 15.0f) + ((i * 120.0f)*Mathf.Deg2Rad))) + myTransform.position.y)), (loopCount * 15.0f) + (i * 120.0f), (2.0f + (loopCount * 0.1f)), 1, 4);
+							bulletMgr.SetBullet(new Vector3((1.5f*Mathf.Cos(((loopCount * 15.0f) + (i * 120.0f))*Mathf.Deg2Rad) + myTransform.position.x), (0.75f*Mathf.Sin(((loopCount * 15.0f) + (i * 120.0f))*Mathf.Deg2Rad) + myTransform.position.y)), (loopCount * 15.0f) + (i * 120.0f), (2.0f + (loopCount * 0.1f)), 1, 4);
 							
 						}
 						

@@ -80,7 +80,7 @@ public class L2Boss : MonoBehaviour {
 						// Circle around in a loop
 						int aliveCount = 0;
 						for (int i = 0; i < 20; i++) {
-							if (barrierShips[i] != null) {
+							if (barrierShips[i] != null && barrierShips[i].GetAlive ()) {
 								Vector2 newMovePos = new Vector2 (4.5f * Mathf.Cos (radiusPosition + Mathf.Deg2Rad * i * 18f) + myTransform.position.x, 2.5f * Mathf.Sin (radiusPosition + Mathf.Deg2Rad * i * 18f) + myTransform.position.y);
 								barrierShips[i].GetComponent<L2BarrierShip>().SetMovePos (newMovePos);
 								aliveCount++;

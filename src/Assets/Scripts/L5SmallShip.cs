@@ -31,7 +31,7 @@ public class L5SmallShip : MonoBehaviour {
 			myTransform.position = Vector2.MoveTowards(myTransform.position, movePos, moveSpeed * Time.deltaTime);
 			myTransform.localEulerAngles = new Vector3(0f, 0f, bulletMgr.RotateToPoint((Vector3)movePos, myTransform.position));
 			shootTimer -= Time.deltaTime;
-			if(shootTimer <= 0f) {
+			if(shootTimer <= 0f && loopCount < 15) {
 				controller.ShootSound();
 				if(loopCount == 0) {
 					for(int i = 0; i < 20; i++) {

@@ -126,7 +126,10 @@ public class L6Boss : MonoBehaviour
                         }
                     }
 
-                    NextPhase(66.8f);
+                    if(NextPhase(66.8f))
+                    {
+                        moveSpeed = 0.5f;
+                    }
                     break;
                 case 2:
                     if (shootTimer <= 0f)

@@ -46,7 +46,7 @@ public class L6SmallShip : MonoBehaviour
                     {
                         for(int j = 0; j < 2; ++j)
                         {
-                            bulletMgr.SetBullet(myTransform.position, bulletMgr.RotateToPoint(myTransform.position, playerTransform.position) + i * 22.5f * (j == 0 ? -1f : 1f), 3.5f - (i * 0.5f), 1f, 3);
+                            bulletMgr.SetBullet(myTransform.position, bulletMgr.RotateToPoint(playerTransform.position, myTransform.position) + i * 22.5f * (j == 0 ? -1f : 1f), 3.5f - (i * 0.5f), 1f, 3);
 
                         }
                     }

@@ -287,7 +287,7 @@ public class LevelFourLogic : MonoBehaviour
 
         vnSystem.ToggleUI();
 
-        for (int i = 14; i < 17; i++)
+        for (int i = 14; i < 18; i++)
         {
             string character = dialogue[i][0].ToString();
             vnSystem.ChangeSpriteFocus(int.Parse(character));

@@ -218,7 +218,7 @@ public class LevelSevenLogic : MonoBehaviour
 
         vnSystem.ToggleUI();
 
-        for (int i = 7; i < 11; i++)
+        for (int i = 7; i < 12; i++)
         {
             string character = dialogue[i][0].ToString();
             vnSystem.ChangeSpriteFocus(int.Parse(character));

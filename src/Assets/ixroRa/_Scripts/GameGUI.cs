@@ -89,7 +89,7 @@ public class GameGUI : MonoBehaviour {
 	}
 	
 	public void TogglePause() {
-		if(!vnSystem.GetInDialogue()) {
+		if(!vnSystem.GetInDialogue() && !isGameOver) {
 			isPaused = !isPaused;
 			soundMgr.PlaySound(isPaused? 0 : 1);
 			

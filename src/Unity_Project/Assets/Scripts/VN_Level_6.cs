@@ -209,7 +209,7 @@ public class LevelSixLogic : MonoBehaviour {
 
 
         //iterate through all the dialogue in the array, also checking for different effects based on dialogue progression
-        for (int x = 7; x < 11; x++) {
+        for (int x = 7; x < 12; x++) {
             //get the next dialogue piece, adjust character focus based on first dialogue index (character), then display rest of the line (actual words), then wait
             string index = dialogue[x][0].ToString();
             vnSystem.ChangeSpriteFocus(int.Parse(index));

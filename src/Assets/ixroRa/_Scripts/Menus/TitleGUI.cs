@@ -67,8 +67,8 @@ public class TitleGUI : MonoBehaviour {
 		
 		hideMenu = showScore;
 		
-		StopCoroutine(HideMainMenu());
-		StartCoroutine(HideMainMenu());
+		StopCoroutine("HideMainMenu");
+		StartCoroutine("HideMainMenu");
 	}
 	
 	public void ToggleSettingsPanel() {
@@ -79,8 +79,8 @@ public class TitleGUI : MonoBehaviour {
 		
 		hideMenu = showSettings;
 		
-		StopCoroutine(HideMainMenu());
-		StartCoroutine(HideMainMenu());
+		StopCoroutine("HideMainMenu");
+		StartCoroutine("HideMainMenu");
 	}
 	
 	public void SetVolumeLevel() {

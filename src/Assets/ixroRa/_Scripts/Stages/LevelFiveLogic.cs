@@ -210,7 +210,7 @@ public class LevelFiveLogic : MonoBehaviour {
 		
 		vnSystem.ToggleUI();
 		
-		for(int i = 7; i < 11; i++) {
+		for(int i = 7; i < 12; i++) {
 			string sp = dialogue[i][0].ToString();
 			vnSystem.ChangeSpriteFocus(int.Parse(sp));
 			
