@@ -217,10 +217,10 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(routine); }
+		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(c => c.routine == routine); }
 
 		//Stops what StartCoroutine(methodName) started on this behaviour
-		public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
+		public void StopCoroutine(string methodName) { Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
 	}
 
 	public class YieldInstruction {
