@@ -90,7 +90,7 @@ public class L5Boss : MonoBehaviour {
 					controller.ShootSound();
 					if(loopCount < 15) {
 						for(int i = 0; i < 3; i++) {
-							bulletMgr.SetBullet(new Vector3((2f * Mathf.Cos((loopCount * 0.3f) + (0.017453292f * i * 120f))) + playerTransform.position.x, (2f * Mathf.Sin((loopCount * 0.3f) + (0.017453292f * i * 120f))) + playerTransform.position.y), loopCount * 9f + (i * 120f), 5f, 1f, 7);
+							bulletMgr.SetBullet(new Vector3((2f * Mathf.Cos((loopCount * 0.3f) + (Mathf.Deg2Rad * i * 120f))) + playerTransform.position.x, (2f * Mathf.Sin((loopCount * 0.3f) + (Mathf.Deg2Rad * i * 120f))) + playerTransform.position.y), loopCount * 9f + (i * 120f), 5f, 1f, 7);
 						}
 						shootTimer = 0.01f;
 					} else {

@@ -65,8 +65,8 @@ public class L7Boss : MonoBehaviour
 						controller.ShootSound();
 						for(int i = 0; i < 2; i++)
 						{
-							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f * (-(loopCount*10) + (i*180))) + myTransform.position.x,
-															 1f * Mathf.Sin(0.0174532925f * (-(loopCount*10) + (i*180))) + myTransform.position.y);
+							Vector2 firePos = new Vector2(1f * Mathf.Cos(Mathf.Deg2Rad * (-(loopCount*10) + (i*180))) + myTransform.position.x,
+															 1f * Mathf.Sin(Mathf.Deg2Rad * (-(loopCount*10) + (i*180))) + myTransform.position.y);
 							bulletMgr.SetBullet(firePos, -(loopCount*10) + i * 180, 3f, 1f, 7);
 						}
 						
@@ -174,8 +174,8 @@ public class L7Boss : MonoBehaviour
 						controller.ShootSound();
 						for(int i = 0; i < 3; i++)
 						{
-							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.x,
-															 1f * Mathf.Sin(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.y);
+							Vector2 firePos = new Vector2(1f * Mathf.Cos(Mathf.Deg2Rad * (-(loopCount*10) + (i*120))) + myTransform.position.x,
+															 1f * Mathf.Sin(Mathf.Deg2Rad * (-(loopCount*10) + (i*120))) + myTransform.position.y);
 							bulletMgr.SetBullet(firePos, -(loopCount*10) + i * 120, 3f, 1f, 7);
 						}
 						
@@ -289,8 +289,8 @@ public class L7Boss : MonoBehaviour
 						controller.ShootSound();
 						for(int i = 0; i < 3; i++)
 						{
-							Vector2 firePos = new Vector2(1f * Mathf.Cos(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.x,
-															 1f * Mathf.Sin(0.0174532925f * (-(loopCount*10) + (i*120))) + myTransform.position.y);
+							Vector2 firePos = new Vector2(1f * Mathf.Cos(Mathf.Deg2Rad * (-(loopCount*10) + (i*120))) + myTransform.position.x,
+															 1f * Mathf.Sin(Mathf.Deg2Rad * (-(loopCount*10) + (i*120))) + myTransform.position.y);
 							bulletMgr.SetBullet(firePos, -(loopCount*10) + i * 120, 3f, 1f, 7);
 						}
 						
@@ -334,8 +334,8 @@ public class L7Boss : MonoBehaviour
 							float myAngle = loopCount*25 + (i*120);
 							float myLength = 2f * Mathf.Sin(0.1f * loopCount);
 
-							Vector3 firePos = new Vector3(myLength * Mathf.Cos(myAngle * 0.0174532925f) + myTransform.position.x,
-															 myLength * Mathf.Sin(myAngle * 0.0174532925f) + myTransform.position.y);
+							Vector3 firePos = new Vector3(myLength * Mathf.Cos(myAngle * Mathf.Deg2Rad) + myTransform.position.x,
+															 myLength * Mathf.Sin(myAngle * Mathf.Deg2Rad) + myTransform.position.y);
 							bulletMgr.SetBullet(firePos, myAngle, 3f, 1f, 3);
 						}
 
@@ -346,8 +346,8 @@ public class L7Boss : MonoBehaviour
 								float myAngle = loopCount*25 + (i*120);
 								float myLength = 2f * Mathf.Sin(0.1f * loopCount);
 
-								Vector3 firePos = new Vector3(myLength * Mathf.Cos(myAngle * 0.0174532925f) + myTransform.position.x,
-																 myLength * Mathf.Sin(myAngle * 0.0174532925f) + myTransform.position.y);
+								Vector3 firePos = new Vector3(myLength * Mathf.Cos(myAngle * Mathf.Deg2Rad) + myTransform.position.x,
+																 myLength * Mathf.Sin(myAngle * Mathf.Deg2Rad) + myTransform.position.y);
 								bulletMgr.SetBullet(firePos, myAngle, 2f, 1f, 3);
 							}
 						}
