@@ -53,7 +53,7 @@ public class GameGUI : MonoBehaviour {
 		isPaused = false;
 		isGameOver = false;
 		
-		partsText.text = ((float)player.GetParts() / 100.0f).ToString("0.00");
+		partsText.text = (player.GetParts() / 100.0f).ToString("0.00");
 		scoreText.text = "Score\n<size=18>" + player.GetScore().ToString("N0") + "</size>";
 		multiplierText.text = "Multiplier\n<size=18>x" + player.GetMultiplier() + "</size>";
 		livesText.text = "Lives\n<size=18>" + player.GetHealth() + "</size>";
@@ -68,7 +68,7 @@ public class GameGUI : MonoBehaviour {
 			ToggleGameOver();
 		}
 
-		partsText.text = ((float)player.GetParts() / 100.0f).ToString("0.00");
+		partsText.text = (player.GetParts() / 100.0f).ToString("0.00");
 		scoreText.text = "Score\n<size=18>" + ((int)player.GetScore()).ToString("N0") + "</size>";
 		multiplierText.text = "Multiplier\n<size=18>x" + player.GetMultiplier().ToString("#.#")  + "</size>";
 		livesText.text = "Lives\n<size=18>" + player.GetHealth() + "</size>";

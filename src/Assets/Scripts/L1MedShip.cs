@@ -39,7 +39,7 @@ public class L1MedShip : MonoBehaviour {
 			}
 
 			// Movement
-			myTransform.position = (Vector2) Vector2.MoveTowards (myTransform.position, movePos, 2f * Time.deltaTime);
+			myTransform.position = Vector2.MoveTowards (myTransform.position, movePos, 2f * Time.deltaTime);
 			myTransform.localEulerAngles = new Vector3 (0f, 0f, bulletMgr.RotateToPoint (movePos, myTransform.position) - 270f);
 			movePos += new Vector2 (spawnedOnLeft == true ? 3.5f * Time.deltaTime : -3.5f * Time.deltaTime, 0f);
 
@@ -47,7 +47,7 @@ public class L1MedShip : MonoBehaviour {
 			shootTimer -= Time.deltaTime;
 			if (shootTimer <= 0) {
 				controller.ShootSound ();
-				bulletMgr.SetBullet (myTransform.position, (float)Random.Range (0, 360), 4f, 1f, 4);
+				bulletMgr.SetBullet (myTransform.position, Random.Range (0, 360), 4f, 1f, 4);
 				shootTimer = Random.Range (2f, 4f);
 			}
 		}

@@ -24,7 +24,7 @@ public class L1SmallShip : MonoBehaviour {
 		controller.SetPartsToDrop (Random.Range (1, 3));
 		myTransform.localEulerAngles = new Vector3 (0f, 0f, -90f);
 
-		targetPos = new Vector2 (Random.Range (-5f, 5f), (float)Random.Range (-5, 5));
+		targetPos = new Vector2 (Random.Range (-5f, 5f), Random.Range (-5, 5));
 		currentLevel = Application.loadedLevel;
 		shootTimer = 0f;
 	}
@@ -36,9 +36,9 @@ public class L1SmallShip : MonoBehaviour {
 			distance = Vector2.Distance (myTransform.position, targetPos);
 			myTransform.localEulerAngles = new Vector3 (0f, 0f, bulletMgr.RotateToPoint (targetPos, myTransform.position) + 90f);
 			if (distance > 1f) {
-				myTransform.position = (Vector2) Vector2.Lerp(myTransform.position, targetPos, 0.25f * Time.deltaTime);
+				myTransform.position = Vector2.Lerp(myTransform.position, targetPos, 0.25f * Time.deltaTime);
 			} else {
-				targetPos = new Vector2 (Random.Range (-5f, 5f), (float)Random.Range (-5, 5));
+				targetPos = new Vector2 (Random.Range (-5f, 5f), Random.Range (-5, 5));
 			}
 
 			// Bullet

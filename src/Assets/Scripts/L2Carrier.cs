@@ -25,10 +25,10 @@ public class L2Carrier : MonoBehaviour {
 		loopCount = 0;
 		shootTimer = Random.Range (3f, 5f);
 		myShip = new GameObject[4];
-		myShip [0] = Instantiate (smallShipObject, myTransform.position + new Vector3 (-0.7f, -0.21f, 0f), Quaternion.identity) as GameObject;
-		myShip [1] = Instantiate (smallShipObject, myTransform.position + new Vector3 (0.7f, -0.21f, 0f), Quaternion.identity) as GameObject;
-		myShip [2] = Instantiate (smallShipObject, myTransform.position + new Vector3 (-0.7f, 0.44f, 0f), Quaternion.identity) as GameObject;
-		myShip [3] = Instantiate (smallShipObject, myTransform.position + new Vector3 (0.7f, 0.44f, 0f), Quaternion.identity) as GameObject;
+		myShip [0] = Instantiate (smallShipObject, myTransform.position + new Vector3 (-0.7f, -0.21f, 0f), Quaternion.identity);
+		myShip [1] = Instantiate (smallShipObject, myTransform.position + new Vector3 (0.7f, -0.21f, 0f), Quaternion.identity);
+		myShip [2] = Instantiate (smallShipObject, myTransform.position + new Vector3 (-0.7f, 0.44f, 0f), Quaternion.identity);
+		myShip [3] = Instantiate (smallShipObject, myTransform.position + new Vector3 (0.7f, 0.44f, 0f), Quaternion.identity);
 
 		for (int i = 0; i < 4; i++) {
 			myShip [i].transform.SetParent (myTransform);
@@ -46,7 +46,7 @@ public class L2Carrier : MonoBehaviour {
 	void Update () {
 		if (controller.GetAlive () == true && controller.enabled == true) {
 			// Movement
-			myTransform.position = (Vector2) Vector2.MoveTowards (myTransform.position, movePos, 0.5f * Time.deltaTime);
+			myTransform.position = Vector2.MoveTowards (myTransform.position, movePos, 0.5f * Time.deltaTime);
 			myTransform.localEulerAngles = new Vector3 (0f, 0f, bulletMgr.RotateToPoint (movePos, myTransform.position) + 90);
 			movePos += new Vector2 (0f, 0.75f * Time.deltaTime);
 

@@ -33,7 +33,7 @@ public class L2Crusier : MonoBehaviour {
 		if (controller.GetAlive () == true && controller.enabled == true) {
 			// Movement
 			float dist = Vector2.Distance (myTransform.position, movePos);
-			myTransform.position = (Vector2) Vector2.MoveTowards (myTransform.position, movePos, 0.5f * Time.deltaTime);
+			myTransform.position = Vector2.MoveTowards (myTransform.position, movePos, 0.5f * Time.deltaTime);
 			if (dist < 0.5f) {
 				movePos = new Vector2 (Random.Range (-5f, 5f), 10f);
 			}

@@ -64,7 +64,7 @@ public class L2SmallShip : MonoBehaviour {
 
 	void Movement () {
 		float dist = Vector2.Distance (myTransform.position, movePos[moveCounter]);
-		myTransform.position = (Vector2) Vector2.Lerp (myTransform.position, movePos [moveCounter], 0.5f * Time.deltaTime);
+		myTransform.position = Vector2.Lerp (myTransform.position, movePos [moveCounter], 0.5f * Time.deltaTime);
 		if(dist < 0.5f) {
 			moveCounter++;
 			if (moveCounter > 2) {

@@ -199,7 +199,7 @@ public class L5Boss : MonoBehaviour {
 								if(target.gameObject.activeSelf && target.GetBulletType() > 2 && target.GetBulletType() != 12) {
 									float dist = Vector2.Distance(bullet.GetPosition(), target.GetPosition());
 									if(dist < 0.33f) {
-										Instantiate(bulletClearEffect, (Vector3)target.GetPosition(), Quaternion.identity);
+										Instantiate(bulletClearEffect, target.GetPosition(), Quaternion.identity);
 										target.gameObject.SetActive(false);
 									}
 								}
@@ -281,7 +281,7 @@ public class L5Boss : MonoBehaviour {
 										target.SetSpeed(Random.Range(3f, 6f));
 									}
 									if(dist < 0.33f) {
-										Instantiate(bulletClearEffect, (Vector3)target.GetPosition(), Quaternion.identity);
+										Instantiate(bulletClearEffect, target.GetPosition(), Quaternion.identity);
 										target.gameObject.SetActive(false);
 									}
 								}

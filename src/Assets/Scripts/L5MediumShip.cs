@@ -32,7 +32,7 @@ public class L5MediumShip : MonoBehaviour {
 		if(controller.GetAlive() && controller.enabled) {
 			myTransform.position = Vector2.MoveTowards(myTransform.position, movePos, Time.deltaTime);
 			movePos.x += moveLeft ? -Time.deltaTime : Time.deltaTime;
-			myTransform.localEulerAngles = new Vector3(0f, 0f, bulletMgr.RotateToPoint((Vector3)movePos, myTransform.position));
+			myTransform.localEulerAngles = new Vector3(0f, 0f, bulletMgr.RotateToPoint(movePos, myTransform.position));
 			shootTimer -= Time.deltaTime;
 			if(shootTimer <= 0f && phaseCount < 2) {
 				controller.ShootSound();

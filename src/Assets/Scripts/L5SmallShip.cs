@@ -29,7 +29,7 @@ public class L5SmallShip : MonoBehaviour {
 	private void Update () {
 		if(controller.GetAlive() && controller.enabled) {
 			myTransform.position = Vector2.MoveTowards(myTransform.position, movePos, moveSpeed * Time.deltaTime);
-			myTransform.localEulerAngles = new Vector3(0f, 0f, bulletMgr.RotateToPoint((Vector3)movePos, myTransform.position));
+			myTransform.localEulerAngles = new Vector3(0f, 0f, bulletMgr.RotateToPoint(movePos, myTransform.position));
 			shootTimer -= Time.deltaTime;
 			if(shootTimer <= 0f && loopCount < 15) {
 				controller.ShootSound();

@@ -149,7 +149,7 @@ public class LevelSevenLogic : MonoBehaviour
             if (i == 2)
             {
                 //beam cleanse effect
-                GameObject newBeam = Instantiate(beam, new Vector3(0, 6), Quaternion.identity) as GameObject;
+                GameObject newBeam = Instantiate(beam, new Vector3(0, 6), Quaternion.identity);
                 newBeam.transform.localEulerAngles = new Vector3(0, 0, 180);
                 yield return new WaitForSeconds(1.0f);
 
