@@ -91,8 +91,8 @@ public class LevelFiveLogic : MonoBehaviour {
 					}
 					else {
 						for(int i = 0; i < 1; i++) {
-							int rand1 = Random.Range(0, 2), rand2 = Random.Range(0, 2);
-							enemyMgr.SetEnemy((rand1 == 0? new Vector2((rand2 == 0? -5.5f : 5.5f), Random.Range(-4.0f, -1.0f)) : new Vector2(Random.Range(-3.5f, 3.5f), 6.5f)), rand1);
+							int type = Random.Range(0, 2), side = Random.Range(0, 2);
+							enemyMgr.SetEnemy((type == 0? new Vector2((side == 0? -5.5f : 5.5f), Random.Range(-4.0f, -1.0f)) : new Vector2(Random.Range(-3.5f, 3.5f), 6.5f)), type);
 						}
 					}
 					
@@ -166,8 +166,8 @@ public class LevelFiveLogic : MonoBehaviour {
 		vnSystem.ToggleUI();
 		
 		for(int i = 0; i < 7; i++) {
-			string sp = dialogue[i][0].ToString();
-			vnSystem.ChangeSpriteFocus(int.Parse(sp));
+			string character = dialogue[i][0].ToString();
+			vnSystem.ChangeSpriteFocus(int.Parse(character));
 			
 			string displayDialogue = string.Empty;
 			for(int j = 3; j < dialogue[i].Length; j++) {
@@ -211,8 +211,8 @@ public class LevelFiveLogic : MonoBehaviour {
 		vnSystem.ToggleUI();
 		
 		for(int i = 7; i < 12; i++) {
-			string sp = dialogue[i][0].ToString();
-			vnSystem.ChangeSpriteFocus(int.Parse(sp));
+			string character = dialogue[i][0].ToString();
+			vnSystem.ChangeSpriteFocus(int.Parse(character));
 			
 			string displayDialogue = string.Empty;
 			for(int j = 3; j < dialogue[i].Length; j++) {

@@ -255,8 +255,8 @@ public class LevelTwoLogic : MonoBehaviour {
 		
 		for(int i = 0; i < 60; i++){
 			
-			string str = dialogue[i][0].ToString();
-			vnSystem.ChangeSpriteFocus(int.Parse(str));
+			string character = dialogue[i][0].ToString();
+			vnSystem.ChangeSpriteFocus(int.Parse(character));
 			
 			string displayDialogue = string.Empty;
 			for(int j = 3; j < dialogue[i].Length; j++){ //Start pasring at 3 due to dialogue code
@@ -332,8 +332,8 @@ public class LevelTwoLogic : MonoBehaviour {
 		
 		for(int i = 60; i < 62; i++){
 			
-			string str = dialogue[i][0].ToString();
-			vnSystem.ChangeSpriteFocus(int.Parse(str));
+			string character = dialogue[i][0].ToString();
+			vnSystem.ChangeSpriteFocus(int.Parse(character));
 			
 			string displayDialogue = string.Empty;
 			for(int j = 3; j < dialogue[i].Length; j++){ //Start pasring at 3 due to dialogue code
@@ -369,9 +369,9 @@ public class LevelTwoLogic : MonoBehaviour {
 	
 	}
 	
-	public void SetNameString(string index){ //BINDED
+	public void SetNameString(string _name){ //BINDED
 	
-		nameTextBox = index;
+		nameTextBox = _name;
 	
 	}
 	
